@@ -14,11 +14,11 @@ public class TrackId : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The lock picture and buy button are shown together whenever UnlockedMap is false at id.
+	/// The lock picture and buy button are shown together whenever UnlockedTrack is false at id.
 	/// </summary>
 	public void SetTrackLock()
 	{
-		if (GlobalsSingleton.Instance.UnlockedMap [id]) {
+		if (GlobalsSingleton.Instance.UnlockedTrack [id]) {
 			LockPick.gameObject.SetActive (false);
 			BuyTrackBt.gameObject.SetActive (false);
 		} else {
