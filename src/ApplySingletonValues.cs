@@ -28,10 +28,10 @@ public class ApplySingletonValues : MonoBehaviour
     void ApplyParams()
     {
         carscript.engineTorque = GlobalsSingleton.Instance.CarsTorque[GlobalsSingleton.Instance.SelectedTruck];
-        // Each upgrade level adds 125 torque and 3 max speed; level 2 gives +250 torque and +6
-        // speed.
+        // Each acceleration level adds 125 torque and each speed level 3 max speed, so level 2 of
+        // each gives +250 torque and +6 speed.
         carscript.engineTorque += GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 125;
         carscript.maxspeed= GlobalsSingleton.Instance.CarsMaxSpeed[GlobalsSingleton.Instance.SelectedTruck];
-        carscript.maxspeed += GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 3;
+        carscript.maxspeed += GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 3;
     }
 }

@@ -175,6 +175,7 @@ public class GameManager : IGameManager
 				CheckPoints.Add(child.GetComponent<CheckPoint>());
 				CheckPoints[i].id = i;
 				CheckPoints [i].active = false;
+				i++;
 			}
 			nbCheckPoints=i;
 
@@ -436,6 +437,7 @@ public class GameManager : IGameManager
 		}
 
 		if (GlobalsSingleton.Instance.mygamemode == GlobalsSingleton.GameMode.infinity) {
+			IsGameOver = true;
 			EndScoreTxt.gameObject.SetActive (true);
 			EndScoreTxt.text = TotalScore + " $";
 			Debug.Log ("Show End Game Panel");

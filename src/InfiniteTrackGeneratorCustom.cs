@@ -130,8 +130,8 @@ public class InfiniteTrackGeneratorCustom : MonoBehaviour
 		for (int i = 0; i < roadNumMax; i++) {
 			Destroy(roads[i]);
 		}
-		// Destroyed entries compare equal to null, so this drops them from the list.
-		roads.RemoveAll( (GameObject item) => item == null );
+		// Destroy takes effect at the frame's end, so the four entries are dropped by position.
+		roads.RemoveRange(0, roadNumMax);
 		// Four removed, four generated, so the road count stays constant.
 		NumberOfTiles = roadNumMax;
 		GenerateRaceTrack();

@@ -30,7 +30,7 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
 
             float upgradeRpm = GlobalsSingleton.Instance.CarsMaxSpeed[GlobalsSingleton.Instance.SelectedTruck];
 
-            float recupMax = GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 5;
+            float recupMax = GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 5;
 
             SendCarPaint(colorIndex, this.name, upgradeDamage, recupTorque, upgradeRpm, recupMax);
 

@@ -114,6 +114,7 @@ public class LevelSelectionManager : MonoBehaviour {
         SA.Analytics.Google.Manager.Client.SendEventHit("Video", "Video left to unlock mode_" + currentModeVideo + " : " + GlobalsSingleton.Instance.VideoToWatchToUnlockMode[currentModeVideo], string.Empty);
         ModeLokcs[currentModeVideo].CheckBtNow();
         GlobalsSingleton.Instance.SaveProgress();
+        AdsManager.Instance.TryingToWatchVideo = false;
         // Handlers are removed after one reward so a later ad cannot credit this mode again.
         AndroidAdMobController.Instance.OnRewarded -= VideoModeReward;
         AndroidAdMobController.Instance.OnRewardedVideoAdClosed -= CancelReward;
@@ -172,6 +173,7 @@ public class LevelSelectionManager : MonoBehaviour {
         }
         levelsLockedChecker[currentTrackVideo].CheckBtNow();
         GlobalsSingleton.Instance.SaveProgress();
+        AdsManager.Instance.TryingToWatchVideo = false;
         AndroidAdMobController.Instance.OnRewarded -= VideoTrackReward;
         AndroidAdMobController.Instance.OnRewardedVideoAdClosed -= CancelReward;
     }
@@ -360,7 +362,7 @@ public class LevelSelectionManager : MonoBehaviour {
     }
 
     public void LaunchClassicMode() {
-        GlobalsSingleton.Instance.mygamemode = GlobalsSingleton.GameMode.history;
+        GlobalsSingleton.Instance.mygamemode = GlobalsSingleton.GameMode.classic;
         FillBestScoreTxt();
         ShowTrackSelection();
     }

@@ -60,7 +60,7 @@ public class MotorJob : MonoBehaviour {
         SetPoints();
         GlobalsSingleton.Instance.SaveProgress();
         SA.Analytics.Google.Manager.Client.SendEventHit("Video", "unlock upgrade point with video", string.Empty);
-        // Unlike the level screen, this handler clears the pending flag itself.
+        // This handler clears the pending flag itself.
         AdsManager.Instance.TryingToWatchVideo = false;
         AndroidAdMobController.Instance.OnRewarded -= RewardPlayer;
         AndroidAdMobController.Instance.OnRewardedVideoAdClosed -= CancelReward;

@@ -110,7 +110,7 @@ public class PlayServiceManager : MonoBehaviour
 	void LoadAllTopScores()
     {
         // BestLapTimes needs one entry per circuit, nine here, before this loop runs. OnTopLoaded
-        // adds new lists at the end rather than filling slot a.
+        // fills slot a.
         for (int a = 0; a<Instance.leaderboardLevelTimeIds.Count; a++)
         {
             GlobalsSingleton.Instance.BestLapTimes[a].Clear();
@@ -152,7 +152,7 @@ public class PlayServiceManager : MonoBehaviour
                 time.Add(scores[i].LongScore/1000f);
             }
 
-            GlobalsSingleton.Instance.BestLapTimes.Add(time);
+            GlobalsSingleton.Instance.BestLapTimes[index] = time;
         }
         else
         {

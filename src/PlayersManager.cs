@@ -293,6 +293,8 @@ public class PlayersManager : Photon.MonoBehaviour {
             return;
         }
         otherQuit = true;
+        // The match ends here, so the end-of-match work in Update does not count it again.
+        over = true;
         // Sent unbuffered, so only players in the room now stop their cars.
         photonView.RPC("StopCar", PhotonTargets.All);
         ResultTxt.text = "You win : your opponent left";

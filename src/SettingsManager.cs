@@ -211,23 +211,23 @@ public class SettingsManager : MonoBehaviour {
 	}
 
 	public void SetControlSensivity(int num){
-		// Maps the button index to a sensitivity of 2, 3 or 6 and writes it to both the saved
-		// globals and RCC.
+		// Maps the button index to an RCC sensitivity of 2, 3 or 6 and saves it as 1, 1.5 or 3,
+		// the values ApplySettings reads back.
 		switch (num) {
 		case 0 :
-			GlobalsSingleton.Instance.controlesensivity = 2f;
+			GlobalsSingleton.Instance.controlesensivity = 1f;
 			RCC_Settings.Instance.UIButtonSensitivity=2f;
 			
 			break;
 			
 		case 1 :
-			GlobalsSingleton.Instance.controlesensivity = 3f;
+			GlobalsSingleton.Instance.controlesensivity = 1.5f;
 			RCC_Settings.Instance.UIButtonSensitivity=3f;
 			
 			break;
 			
 		case 2 :
-			GlobalsSingleton.Instance.controlesensivity = 6f;
+			GlobalsSingleton.Instance.controlesensivity = 3f;
 			RCC_Settings.Instance.UIButtonSensitivity=6f;
 			
 			break;

@@ -112,6 +112,25 @@ namespace UnityEngine
             Input.keys.UnionWith(Input.nextKeys);
             Input.nextKeys.Clear();
 
+            RunStarts();
+            Send("Update");
+            RunInvokes();
+            ResumeCoroutines(false);
+            if (Ticked != null)
+            {
+                foreach (Action<float> tick in Ticked.GetInvocationList())
+                    Guard(() => tick(dt));
+            }
+            // As in Unity, behaviours created during Update or a coroutine start before LateUpdate.
+            RunStarts();
+            Send("LateUpdate");
+            Send("OnGUI");
+            ResumeCoroutines(true);
+            ProcessDestroys();
+        }
+
+        static void RunStarts()
+        {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (!mb.started && mb.awoken && Runs(mb))
@@ -121,18 +140,6 @@ namespace UnityEngine
                         mb.StartCoroutine(routine);
                 }
             }
-            Send("Update");
-            RunInvokes();
-            ResumeCoroutines(false);
-            if (Ticked != null)
-            {
-                foreach (Action<float> tick in Ticked.GetInvocationList())
-                    Guard(() => tick(dt));
-            }
-            Send("LateUpdate");
-            Send("OnGUI");
-            ResumeCoroutines(true);
-            ProcessDestroys();
         }
 
         // Delivers a message to every active, enabled behaviour, as Unity's SendMessage does.
