@@ -178,9 +178,6 @@ public class GlobalsSingleton : MonoBehaviour {
 	}
 
 	public void CheckNewBestTime (int level, float time) {
-		// No lap driven gives 0, which is not a time.
-		if (time <= 0f)
-			return;
 		if (PersonalBestLapTimes[level] == string.Empty || time < float.Parse(PersonalBestLapTimes[level])) {
 			PersonalBestLapTimes[level] = time.ToString();
 			SaveProgress();

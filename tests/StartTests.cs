@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -14,13 +15,25 @@ public class StartTests : GameTest
         Globals.SaveProgress();
 
         Engine.Reset();
-        Host.Start();
-        Play("wait 3.5");
+        Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", "Polish");
+        try
+        {
+            Host.Start();
+            Play("wait 2.9");
+            Assert.Equal(0, Application.loadedLevel);
+            Play("wait 0.6");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", null);
+        }
 
         Assert.Null(Find<Intro>());
+        Assert.Equal(1, Application.loadedLevel);
         Assert.Equal(4321, Globals.PlayerCash);
         Assert.True(Globals.UnlockedTruck[3]);
         Assert.Equal(1, Globals.NbPlay);
-        Assert.Equal(1, Application.loadedLevel);
+        Assert.True(Logged("Game language Changed to : pn"));
+        Assert.Equal("0.99 EUR", InappSingleton.Instance.BankProducts[0].price);
     }
 }
