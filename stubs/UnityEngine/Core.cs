@@ -320,7 +320,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public Transform root { get { return parent == null ? this : parent.root; } }
-        public int childCount { get { return children.Count; } }
 
         Vector3 lossyScale
         {
@@ -377,19 +376,9 @@ namespace UnityEngine
                 Engine.ActivationChanged(gameObject, !wasActive);
         }
 
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public Transform FindChild(string childName)
         {
             return children.FirstOrDefault(c => c.name == childName);
-        }
-
-        public Transform Find(string childName)
-        {
-            return FindChild(childName);
         }
 
         public IEnumerator GetEnumerator()
