@@ -9,19 +9,11 @@ public static partial class Scenes
 {
     const int Paints = 8, LootGifts = 9, Gifts = 5;
 
-    static Button Btn(string name, Component parent, UnityAction click)
-    {
-        Button b = Btn(name, parent);
-        b.onClick.AddListener(click);
-        return b;
-    }
-
     static void Home()
     {
-        EventSystemObject();
-        EventSystem events = Object.FindObjectOfType<EventSystem>();
-        EventSystemSender sender = events.gameObject.AddComponent<EventSystemSender>();
-        sender.csys = events;
+        StandaloneInputModule input = EventSystemObject();
+        EventSystemSender sender = input.gameObject.AddComponent<EventSystemSender>();
+        sender.csys = input.GetComponent<EventSystem>();
         sender.fk = New<FakeCursor>("FakeCursor");
 
         // The garage: eight cars on the turntable, the home camera, the photo camera, the animated floor.
@@ -213,14 +205,7 @@ public static partial class Scenes
 
         // The bank: one offer a product; the rating card on the home menu.
         hm.BankCG.gameObject.AddComponent<ShowBankPanel>();
-        foreach (InappSingleton.BankProduct p in Products)
-        {
-            InapItem item = Obj("Bank_" + p.id, hm.BankCG).AddComponent<InapItem>();
-            Btn("BtBuy", item, item.TryToBuyThisItem);
-            item.id = p.id;
-            item.Description = Label("Description", item);
-            item.Price = Label("Price", item);
-        }
+        BankOffers(hm.BankCG);
         RateGame rate = Panel("RatePanel", hm.HomeCG, 1f).gameObject.AddComponent<RateGame>();
         rate.PanelRateCg = rate.GetComponent<CanvasGroup>();
         for (int stars = 1; stars <= 5; stars++)

@@ -19,15 +19,7 @@ public static partial class Scenes
         lsm.PlayerUpgradePoint = Label("PlayerUpgradePoint", lsm.ConstantePanel);
         lsm.PlayerTickets = Label("PlayerTickets", lsm.ConstantePanel);
         lsm.BankCG = Panel("BankCG");
-        foreach (InappSingleton.BankProduct p in Products)
-        {
-            Button buy = Btn("Bank_" + p.id, lsm.BankCG);
-            InapItem item = buy.gameObject.AddComponent<InapItem>();
-            buy.onClick.AddListener(item.TryToBuyThisItem);
-            item.id = p.id;
-            item.Description = Label("Description", item);
-            item.Price = Label("Price", item);
-        }
+        BankOffers(lsm.BankCG);
         lsm.Wf = Panel("WhiteFlash").gameObject.AddComponent<WhiteFlash>();
         New<Unitycoding.UIWidgets.MessageBox>("MessageBox");
 
@@ -41,9 +33,7 @@ public static partial class Scenes
             card.LockCG = Obj("LockCG", card);
             card.BtBuy = Btn("BtBuy", card).gameObject;
             card.BtVideo = Btn("BtVideo", card).gameObject;
-            Button select = Btn("BtSelect", card);
-            select.onClick.AddListener(() => lsm.SelectTrack(track));
-            card.BtSelect = select.gameObject;
+            card.BtSelect = Btn("BtSelect", card, () => lsm.SelectTrack(track)).gameObject;
             card.NumberToUnlock = Label("NumberToUnlock", card.LockCG.transform);
             card.PriceToUnlock = Label("PriceToUnlock", card.LockCG.transform);
             lsm.BestScoresTxts.Add(Label("BestScore_" + i, card));
@@ -64,15 +54,13 @@ public static partial class Scenes
             card.LockCG = Obj("LockCG", card);
             card.BtBuy = Btn("BtBuy", card).gameObject;
             card.BtVideo = Btn("BtVideo", card).gameObject;
-            Button select = Btn("BtSelect", card);
-            select.onClick.AddListener(launch[i]);
-            card.BtSelect = select.gameObject;
+            card.BtSelect = Btn("BtSelect", card, launch[i]).gameObject;
             card.NumberToUnlock = Label("NumberToUnlock", card.LockCG.transform);
             card.PriceToUnlock = Label("PriceToUnlock", card.LockCG.transform);
             lsm.ModeLokcs.Add(card);
         }
-        Btn("Classic", lsm.ModeSelectionPanel).onClick.AddListener(lsm.LaunchClassicMode);
-        Btn("FreeRide", lsm.ModeSelectionPanel).onClick.AddListener(lsm.LauchFreeMode);
+        Btn("Classic", lsm.ModeSelectionPanel, lsm.LaunchClassicMode);
+        Btn("FreeRide", lsm.ModeSelectionPanel, lsm.LauchFreeMode);
 
         // The multiplayer panel: counters, nickname, region picker.
         MultiPanelManager multi = lsm.MultiPanel.gameObject.AddComponent<MultiPanelManager>();
@@ -82,7 +70,7 @@ public static partial class Scenes
         for (int i = 0; i < multi.network.Regions.Length; i++)
         {
             int region = i;
-            Btn("Region_" + multi.network.Regions[i], multi.RegionSelectionPanel.transform).onClick.AddListener(() => multi.network.SelectRegion(region));
+            Btn("Region_" + multi.network.Regions[i], multi.RegionSelectionPanel.transform, () => multi.network.SelectRegion(region));
         }
         multi.RegionSelectionPanel.SetActive(false);
         multi.WinLabel = Label("WinLabel", multi);
@@ -93,7 +81,7 @@ public static partial class Scenes
         multi.SelectRegionTxt = Label("SelectRegionTxt", multi);
         multi.NbPlayersLabel = Label("NbPlayersLabel", multi);
         multi.PingLabel = Label("PingLabel", multi);
-        Btn("LaunchMulti", multi).onClick.AddListener(lsm.LaunchMulti);
+        Btn("LaunchMulti", multi, lsm.LaunchMulti);
 
         PromoObjects();
     }

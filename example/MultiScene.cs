@@ -7,7 +7,7 @@ public static partial class Scenes
 {
     static void MultiGameScene()
     {
-        EventSystemObject();
+        StandaloneInputModule input = EventSystemObject();
         RCC_Camera carCam = New<RCC_Camera>("CarCam");
 
         // The HUD: PlayersManager finds these texts by name; UiInGameManager shows timer and score.
@@ -33,14 +33,14 @@ public static partial class Scenes
         // The manager: loading fader, its home button, the lost-connection panel, the end score.
         MultiGameManager gm = New<MultiGameManager>("MultiGameManager");
         gm.CarCam = carCam;
-        gm.stdalone = Object.FindObjectOfType<StandaloneInputModule>();
+        gm.stdalone = input;
         gm.SkyBoxes = new[] { new Material { name = "Skybox" } };
         gm.FogColor = new[] { new Color(0.6f, 0.7f, 0.8f) };
         gm.Fader = Panel("Loader", null, 1f);
-        gm.HomeBtInLoading = Btn("HomeBtInLoading", gm.Fader).gameObject;
+        gm.HomeBtInLoading = Btn("HomeBtInLoading", gm.Fader, gm.GoHome).gameObject;
         gm.DisconnectPanelCg = Panel("DisconnectPanel");
         gm.DiscoTxt = Label("DiscoTxt", gm.DisconnectPanelCg);
-        gm.DoubleScoreVideoBt = Btn("DoubleScoreVideoBt", end).gameObject;
+        gm.DoubleScoreVideoBt = Btn("DoubleScoreVideoBt", end, gm.WatchRewardVideo).gameObject;
         gm.EndScoreTxt = New<TextMesh>("EndScoreTxt");
         gm.EndScoreTxt.gameObject.SetActive(false);
 
@@ -51,12 +51,10 @@ public static partial class Scenes
         pm.failColor = new Color(1f, 0f, 0f);
 
         // The buttons: loading and end panel, rematch invite and answer.
-        gm.HomeBtInLoading.GetComponent<Button>().onClick.AddListener(gm.GoHome);
-        gm.DoubleScoreVideoBt.GetComponent<Button>().onClick.AddListener(gm.WatchRewardVideo);
-        Btn("HomeBt", end).onClick.AddListener(gm.GoHome);
-        Btn("RestartBt", end).onClick.AddListener(gm.RestartLevel);
-        Btn("RematchBt", end).onClick.AddListener(pm.AskForRevenge);
-        Btn("AcceptRematch", rematchAnswer).onClick.AddListener(pm.AcceptRevenge);
-        Btn("DeclineRematch", rematchAnswer).onClick.AddListener(pm.DeclineRevenge);
+        Btn("HomeBt", end, gm.GoHome);
+        Btn("RestartBt", end, gm.RestartLevel);
+        Btn("RematchBt", end, pm.AskForRevenge);
+        Btn("AcceptRematch", rematchAnswer, pm.AcceptRevenge);
+        Btn("DeclineRematch", rematchAnswer, pm.DeclineRevenge);
     }
 }

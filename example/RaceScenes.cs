@@ -1,7 +1,6 @@
 // Scene GameScene and the maps it loads: Map_0..Map_8 and InfinityMap.
 using System;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -13,9 +12,7 @@ public static partial class Scenes
         gm.FogColor = Many(Circuits, i => new Color(0.5f + i * 0.05f, 0.6f, 0.7f, 1f)).ToArray();
         gm.InifiniteSkyBoxes = new Material { name = "Sky_Infinity" };
 
-        GameObject events = Obj("EventSystem");
-        events.AddComponent<EventSystem>();
-        gm.stdalone = events.AddComponent<StandaloneInputModule>();
+        gm.stdalone = EventSystemObject();
         New<RCC_Camera>("RCC_Camera");
         AutoRadio radio = New<AutoRadio>("AutoRadio");
         radio.Musics = Many(4, i => Sound("Music_" + i, radio, 150f + 30f * i)).ToArray();
@@ -74,9 +71,7 @@ public static partial class Scenes
         end.TotalScoreValCg = Panel("TotalScoreVal", end.PanelTimeLapsMode);
         end.TotalScoreTimeLapsModeTxt = end.TotalScoreValCg.gameObject.AddComponent<Text>();
         end.PanelButtonsCg = Panel("PanelButtons", end);
-        Button doubleBt = Btn("DoubleScoreVideoBt", end.PanelButtonsCg);
-        doubleBt.onClick.AddListener(gm.WatchRewardVideo);
-        gm.DoubleScoreVideoBt = doubleBt.gameObject;
+        gm.DoubleScoreVideoBt = Btn("DoubleScoreVideoBt", end.PanelButtonsCg, gm.WatchRewardVideo).gameObject;
         end.RatePanelCg = Panel("RatePanel", end);
         end.RatePanelCg.gameObject.AddComponent<RateGame>().PanelRateCg = end.RatePanelCg;
     }

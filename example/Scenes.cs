@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -84,10 +85,12 @@ public static partial class Scenes
         return cg;
     }
 
-    public static Button Btn(string name, Component parent = null)
+    public static Button Btn(string name, Component parent = null, UnityAction click = null)
     {
         Button b = New<Button>(name, parent);
         b.gameObject.AddComponent<Image>();
+        if (click != null)
+            b.onClick.AddListener(click);
         return b;
     }
 
@@ -106,11 +109,25 @@ public static partial class Scenes
         return list;
     }
 
-    public static void EventSystemObject()
+    // The bank panel's offers, one button a product.
+    static void BankOffers(CanvasGroup bank)
+    {
+        foreach (InappSingleton.BankProduct p in Products)
+        {
+            Button buy = Btn("Bank_" + p.id, bank);
+            InapItem item = buy.gameObject.AddComponent<InapItem>();
+            buy.onClick.AddListener(item.TryToBuyThisItem);
+            item.id = p.id;
+            item.Description = Label("Description", item);
+            item.Price = Label("Price", item);
+        }
+    }
+
+    public static StandaloneInputModule EventSystemObject()
     {
         GameObject go = Obj("EventSystem");
         go.AddComponent<EventSystem>();
-        go.AddComponent<StandaloneInputModule>();
+        return go.AddComponent<StandaloneInputModule>();
     }
 
     // A car's body and rims, for the garage and the race cars.
