@@ -424,7 +424,7 @@ public class GameManager : IGameManager
 	}
 
 	/// <summary>
-	/// Handles each mode in its own block. Infinity and classic add TotalScore to cash and save.
+	/// Handles each mode in its own block. Each adds TotalScore to cash and saves.
 	/// Timelaps grants 8000 only for a top-ten lap, and its lapTimeModeFinished guard stops a
 	/// second run.
 	/// </summary>
@@ -465,6 +465,8 @@ public class GameManager : IGameManager
 					}
 
 				lapTimeModeFinished=true;
+				GlobalsSingleton.Instance.PlayerCash += TotalScore;
+				GlobalsSingleton.Instance.SaveProgress();
 
 
 

@@ -293,8 +293,12 @@ public class PlayersManager : Photon.MonoBehaviour {
             return;
         }
         otherQuit = true;
-        // The match ends here, so the end-of-match work in Update does not count it again.
+        // The match ends here: no pending start runs, and neither the end-of-match work in Update
+        // nor leaving the scene counts it again.
+        state = "EndMatch";
         over = true;
+        CancelInvoke("ResetPosAndStopCarForAll");
+        CancelInvoke("StartMatchForAll");
         // Sent unbuffered, so only players in the room now stop their cars.
         photonView.RPC("StopCar", PhotonTargets.All);
         ResultTxt.text = "You win : your opponent left";

@@ -80,15 +80,9 @@ public class SettingsManager : MonoBehaviour {
 
 		
 		
-		if (GlobalsSingleton.Instance.mycontrol== GlobalsSingleton.controletype.touch) {
-			
-			ControlTypBt.SwitchToMe(0);
-			SetControlType(0);
-		}
-		else {
-			ControlTypBt.SwitchToMe(1);
-			SetControlType(1);
-		}
+		// The control type's index is its switcher option: 0 touch, 1 tilt, 2 wheel.
+		ControlTypBt.SwitchToMe ((int)GlobalsSingleton.Instance.mycontrol);
+		SetControlType ((int)GlobalsSingleton.Instance.mycontrol);
 		
 		// These are exact float matches. A stored value other than 1, 1.5 or 3 leaves the
 		// sensitivity button and the RCC setting untouched.

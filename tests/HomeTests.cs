@@ -195,17 +195,17 @@ public class HomeTests : GameTest
         Assert.Equal(Time.time * 0.5f, Find<AnimateTexture>().rend.material.GetTextureOffset("_MainTex").x);
         Play("set SliderTxtVal.Sld.value 0.5\ncall SliderTxtVal.UpdateTxt");
         Assert.Equal("0.5", Find<SliderTxtVal>().Txt.text);
-        Play("call HomeManager.ShowSettings\nclick Music_Off\nclick ScreenRes_Mid\nclick Graphics_Low\nclick Control_Tilt\nclick Sensitivity_Medium");
+        Play("call HomeManager.ShowSettings\nclick Music_Off\nclick ScreenRes_Mid\nclick Graphics_Low\nclick Control_Wheel\nclick Sensitivity_Medium");
         RCC_Settings.Instance.UIButtonSensitivity = 0f;
-        RCC_Settings.Instance.useAccelerometerForSteering = false;
+        RCC_Settings.Instance.useAccelerometerForSteering = true;
         On("SettingsManager", "GoHome", "GoHome");
         Play("wait 0.1");
         Assert.Equal(2, Engine.Lines.Count(line => line.StartsWith("Player Is Speaking")));
         SettingsManager settings = Find<SettingsManager>();
         settings._audiomixer.GetFloat("MusicVolume", out float music);
         Assert.Equal((-80f, 0, GlobalsSingleton.screenresolution.mid), (music, QualitySettings.level, Globals.myscreenres));
-        Assert.Equal((3f, true), (RCC_Settings.Instance.UIButtonSensitivity, RCC_Settings.Instance.useAccelerometerForSteering));
-        Assert.Equal(settings.ControlSensBt.SelectedColor, settings.ControlSensBt.Imgs[1].color);
+        Assert.Equal((3f, false, GlobalsSingleton.controletype.wheel), (RCC_Settings.Instance.UIButtonSensitivity, RCC_Settings.Instance.useAccelerometerForSteering, Globals.mycontrol));
+        Assert.Equal((settings.ControlSensBt.SelectedColor, settings.ControlTypBt.SelectedColor), (settings.ControlSensBt.Imgs[1].color, settings.ControlTypBt.Imgs[2].color));
         Assert.False(Find<AnimateTexture>().enabled);
         Assert.Empty(Engine.Errors);
     }

@@ -109,6 +109,16 @@ public class MultiTests : GameTest
         Play("call SceneManager.LoadScene MultiGameScene\nwait 1\npeer join Rival\nwait 9\npeer score 10\nwait 95\npeer leave\nwait 5");
         Assert.Equal((1, 1), (Globals.winNbMulti, Globals.loseNbMulti));
         Assert.Equal(0f, Find<EndGamePanelUI>().WinCg.alpha);
+
+        // Left before the countdown, in it, in the match: the match ends there, and Home counts no loss.
+        foreach (string delay in new[] { "1", "5", "12" })
+        {
+            Play("call SceneManager.LoadScene MultiGameScene\nwait 1\npeer join Rival\nwait " + delay + "\npeer leave\nwait 10");
+            Assert.Equal("EndMatch", Players.state);
+            Assert.False(GameObject.Find("Player_1").GetComponent<RCC_CarControllerV3>().canControl);
+        }
+        Play("call MultiGameManager.GoHome\nwait 1.5");
+        Assert.Equal((4, 1), (Globals.winNbMulti, Globals.loseNbMulti));
         Assert.Empty(Engine.Errors);
     }
 

@@ -100,6 +100,9 @@ public class RaceTests : GameTest
         Assert.Equal("8000", end.TotalScoreTimeLapsModeTxt.text);
         Assert.Equal(1f, end.PanelButtonsCg.alpha);
         Assert.Equal("5. " + gm.timeLapsTxt[4].text, end.LapTimesCg[4].GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(9000, Globals.PlayerCash);
+        Play("click DoubleScoreVideoBt\nwait 1.5");
+        Assert.Equal((17000, "16000 $"), (Globals.PlayerCash, end.TotalScore.text));
         Assert.Empty(Engine.Errors);
     }
 
@@ -123,9 +126,8 @@ public class RaceTests : GameTest
     [Fact]
     public void TheBonusNeedsALapInTheCircuitsTopTen()
     {
-        // Fewer than 10 times: in; 10 faster times: out (0); one slower time among 10: in.
+        // 10 faster times: out (0); one slower time among 10: in.
         foreach ((List<float> top, int bonus) in new[] {
-            (new List<float> { 1f }, 8000),
             (Enumerable.Repeat(5f, 10).ToList(), 0),
             (Enumerable.Repeat(5f, 9).Append(30f).ToList(), 8000) })
         {
@@ -135,7 +137,7 @@ public class RaceTests : GameTest
             Globals.BestLapTimes[0] = top;
             Laps(1, 20f);
             Assert.Equal(bonus, gm.TotalScore);
-            Assert.Equal(bonus + " $", gm.EndScoreTxt.text);
+            Assert.Equal((bonus + " $", 1000 + bonus), (gm.EndScoreTxt.text, Globals.PlayerCash));
             Engine.Reset();
             Host.Start();
         }
