@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens advanced on the engine's frame loop (Engine.Ticked),
 // interpolated linearly: fades, scale, shake, DOText with scramble, To, sequences of callbacks,
-// delays, loops, ids and Kill, OnStart/OnUpdate/OnComplete.
+// delays, endless loops, ids and Kill, OnStart/OnUpdate/OnComplete.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -16,8 +16,7 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo }
 
-    // None (the enum's default) reveals the new text over the old one.
-    public enum ScrambleMode { None, Numerals }
+    public enum ScrambleMode { Numerals }
 
     public class Tween
     {
@@ -25,7 +24,8 @@ namespace DG.Tweening
         internal UnityEngine.Object target;     // the tween dies with it; null for To and sequences
         internal bool hasTarget;
         internal float delay, duration, elapsed;
-        internal int loops = 1, loop;
+        internal int loop;
+        internal bool forever;
         internal LoopType loopType;
         internal TweenCallback onStart, onUpdate, onComplete;
         internal Action begin;                  // reads the start value when the delay ends
@@ -46,10 +46,10 @@ namespace DG.Tweening
         public Tween OnUpdate(TweenCallback action) => Chain(() => onUpdate = action);
         public Tween OnComplete(TweenCallback action) => Chain(() => onComplete = action);
 
-        // loops = -1 repeats forever.
+        // loops = -1 repeats forever; any other count plays once.
         public Tween SetLoops(int loops, LoopType loopType)
         {
-            this.loops = loops == 0 ? 1 : loops;
+            forever = loops < 0;
             this.loopType = loopType;
             return this;
         }
@@ -78,18 +78,13 @@ namespace DG.Tweening
                     return;
                 }
             }
-            bool forever = loops < 0;
-            if (duration > 0f && elapsed >= duration && (forever || loop < loops - 1))
+            if (forever && duration > 0f && elapsed >= duration)
             {
                 int more = (int)(elapsed / duration);
-                if (!forever)
-                {
-                    more = Math.Min(more, loops - 1 - loop);
-                }
                 loop += more;
                 elapsed -= more * duration;
             }
-            bool done = !forever && loop >= loops - 1 && elapsed >= duration;
+            bool done = !forever && elapsed >= duration;
             float p = duration > 0f ? Math.Min(elapsed / duration, 1f) : 1f;
             if (loopType == LoopType.Yoyo && loop % 2 == 1)
             {
@@ -293,14 +288,13 @@ namespace DG.Tweening
             });
         }
 
-        // Reveals endValue a character at a time; the rest shows random digits (Numerals) or the
-        // old text (None). With richTextEnabled a tag counts as no character and appears whole.
+        // Reveals endValue a character at a time; the rest shows random digits (Numerals). With
+        // richTextEnabled a tag counts as no character and appears whole.
         public static Tween DOText(this Text target, string endValue, float duration, bool richTextEnabled, ScrambleMode scrambleMode)
         {
             endValue = endValue ?? "";
-            string start = "";
             int visible = Reveal(endValue, int.MaxValue, richTextEnabled).Item2;
-            return Make(target, duration, () => start = target.text ?? "", p =>
+            return Make(target, duration, null, p =>
             {
                 if (p >= 1f)
                 {
@@ -309,16 +303,9 @@ namespace DG.Tweening
                 }
                 int n = (int)Math.Round(visible * p);
                 StringBuilder sb = Reveal(endValue, n, richTextEnabled).Item1;
-                if (scrambleMode == ScrambleMode.Numerals)
+                for (int i = n; i < visible; i++)
                 {
-                    for (int i = n; i < visible; i++)
-                    {
-                        sb.Append((char)('0' + UnityEngine.Random.Range(0, 10)));
-                    }
-                }
-                else if (start.Length > n)
-                {
-                    sb.Append(start, n, start.Length - n);
+                    sb.Append((char)('0' + UnityEngine.Random.Range(0, 10)));
                 }
                 target.text = sb.ToString();
             });

@@ -1,5 +1,5 @@
 // Stand-in for Easy Save 2 (ES2): saves an object's public fields as JSON in a file under
-// Application.persistentDataPath; Load<T> of a component type fills the scene's object of that type.
+// Application.persistentDataPath; Load<T> fills the scene's component of that type.
 using System;
 using System.IO;
 using System.Linq;
@@ -37,23 +37,14 @@ public static class ES2
         File.WriteAllText(path, data.ToJsonString(Options));
     }
 
-    public static T Load<T>(string slot)
+    public static T Load<T>(string slot) where T : Component
     {
         JsonObject data = JsonNode.Parse(File.ReadAllText(PathOf(slot))).AsObject();
-        object target;
-        if (typeof(Component).IsAssignableFrom(typeof(T)))
+        // Loaded into the scene's object, created when there is none.
+        UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(typeof(T));
+        if (target == null)
         {
-            // Components are loaded into the scene's object, created when there is none.
-            UnityEngine.Object found = UnityEngine.Object.FindObjectOfType(typeof(T));
-            if (found == null)
-            {
-                found = new GameObject(typeof(T).Name).AddComponent(typeof(T));
-            }
-            target = found;
-        }
-        else
-        {
-            target = Activator.CreateInstance(typeof(T));
+            target = new GameObject(typeof(T).Name).AddComponent(typeof(T));
         }
         foreach (FieldInfo field in SavedFields(target.GetType()))
         {

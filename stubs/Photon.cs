@@ -40,7 +40,7 @@ public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffer
 
 public enum ViewSynchronization { Off, UnreliableOnChange }
 
-public enum CloudRegionCode { eu = 0, us = 1, asia = 2, jp = 3, none = 4, au = 5, usw = 6, sa = 7, cae = 8, kr = 9, @in = 10, ru = 11, rue = 12 }
+public enum CloudRegionCode { eu = 0, us = 1, asia = 2, none = 4 }
 
 public class PhotonPlayer
 {

@@ -102,11 +102,6 @@ namespace UnityEngine
         {
             return Engine.FindAll(typeof(T)).Cast<T>().ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return Engine.FindAll(type).ToArray();
-        }
     }
 
     public sealed class GameObject : Object
@@ -247,20 +242,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value)
-                    return;
-                isEnabled = value;
-                if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy)
-                    Engine.Call(mb, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -280,11 +262,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
         }
 
         public void CancelInvoke(string methodName)

@@ -136,8 +136,7 @@ namespace UnityEngine
                 if (!mb.started && mb.awoken && Runs(mb))
                 {
                     mb.started = true;
-                    if (Call(mb, "Start") is IEnumerator routine)
-                        mb.StartCoroutine(routine);
+                    Call(mb, "Start");
                 }
             }
         }
@@ -284,23 +283,14 @@ namespace UnityEngine
                 return;
             mb.awoken = true;
             Call(mb, "Awake");
-            if (mb.enabled && !mb.destroyed)
-                Call(mb, "OnEnable");
         }
 
         internal static void ActivationChanged(GameObject go, bool nowActive)
         {
-            if (go.asset)
+            if (go.asset || !nowActive)
                 return;
-            foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                if (!mb.gameObject.activeInHierarchy && nowActive)
-                    continue;
-                if (!mb.awoken)
-                    Awaken(mb);
-                else if (mb.enabled)
-                    Call(mb, nowActive ? "OnEnable" : "OnDisable");
-            }
+            foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>())
+                Awaken(mb);
         }
 
         // Instantiate: a deep copy of the object's tree; references inside the tree point at the copies.
@@ -456,7 +446,7 @@ namespace UnityEngine
 
         internal static void CancelInvokes(MonoBehaviour target, string method)
         {
-            foreach (Invocation i in invocations.Where(i => i.target == (object)target && (method == null || i.method == method)))
+            foreach (Invocation i in invocations.Where(i => i.target == (object)target && i.method == method))
                 i.cancelled = true;
             invocations.RemoveAll(i => i.cancelled);
         }
@@ -508,8 +498,6 @@ namespace UnityEngine
                 return;
             }
             c.wait = c.routine.Current;
-            if (c.wait is IEnumerator nested)
-                c.wait = StartCoroutine(c.owner, nested);
             if (c.wait is WaitForSeconds w)
                 c.until = now + w.seconds;
         }

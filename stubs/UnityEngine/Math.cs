@@ -1,5 +1,5 @@
 // Stand-in for Unity's math types: vectors, quaternions (Unity's Z-X-Y Euler order), colours,
-// Mathf, a seedable Random and Rect.
+// Mathf, Random and Rect.
 using System;
 
 namespace UnityEngine
@@ -221,12 +221,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        static readonly System.Random generator = new System.Random();
 
         public static int Range(int min, int max)
         {

@@ -95,7 +95,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Escape, Space, Return, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        Escape, E, X
     }
 
     public static class Input
@@ -209,7 +209,7 @@ namespace UnityEngine
         }
     }
 
-    // A real HTTP GET (HttpClient honours http_proxy) or a file:// read; a waiting coroutine blocks on it.
+    // A real HTTP GET (HttpClient honours http_proxy); a waiting coroutine blocks on it.
     public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -225,10 +225,7 @@ namespace UnityEngine
         {
             try
             {
-                Uri uri = new Uri(url);
-                if (uri.IsFile)
-                    return File.ReadAllBytes(uri.LocalPath);
-                using (HttpResponseMessage response = await client.GetAsync(uri).ConfigureAwait(false))
+                using (HttpResponseMessage response = await client.GetAsync(new Uri(url)).ConfigureAwait(false))
                 {
                     if (!response.IsSuccessStatusCode)
                         failure = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -311,11 +308,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
     }
 

@@ -66,7 +66,6 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor;
         public Color highlightedColor;
     }
 
@@ -133,16 +132,12 @@ namespace UnityEngine.EventSystems
         public InputButton button;
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface ISelectHandler : IEventSystemHandler
+    public interface ISelectHandler
     {
         void OnSelect(BaseEventData eventData);
     }
