@@ -12,6 +12,8 @@ using Object = UnityEngine.Object;
 public static class Host
 {
     public const float Step = 1f / 40f;
+    // The store stays unpaid to the player: neither its stand-in nor the game's bank takes a call or set.
+    static readonly string[] Store = { "UM_InAppPurchaseManager", "InappSingleton" };
     const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
 
     // A fresh engine with the game's scenes, Intro loaded and its first frame run.
@@ -34,6 +36,8 @@ public static class Host
             switch (words[0])
             {
                 case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture), Step); break;
+                case "call" or "set" when Store.Contains(words[1].Split('.')[0].Split('/').Last()):
+                    Engine.Log("Refused: the store answers the player unpaid; only a test's own call pays"); break;
                 case "call": Call(words[1], words.Skip(2).ToArray()); break;
                 case "click": GameObject.Find(words[1]).GetComponent<Button>().onClick.Invoke(); break;
                 case "get": Engine.Log(words[1] + " = " + Format(Get(words[1]))); break;

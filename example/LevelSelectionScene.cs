@@ -23,7 +23,7 @@ public static partial class Scenes
         lsm.Wf = Panel("WhiteFlash").gameObject.AddComponent<WhiteFlash>();
         New<Unitycoding.UIWidgets.MessageBox>("MessageBox");
 
-        // Track cards: lock, price, video count, buy/video/select buttons; the track's lock picture.
+        // Track cards: lock (TrackId's picture too), price, video count, buy/video/select buttons.
         for (int i = 0; i < Circuits; i++)
         {
             int track = i;
@@ -40,7 +40,7 @@ public static partial class Scenes
             lsm.levelsLockedChecker.Add(card);
             TrackId trackId = card.gameObject.AddComponent<TrackId>();
             trackId.id = i;
-            trackId.LockPick = New<Image>("LockPick", card);
+            trackId.LockPick = card.LockCG.AddComponent<Image>();
             trackId.BuyTrackBt = card.BtBuy;
         }
 

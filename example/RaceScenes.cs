@@ -71,7 +71,7 @@ public static partial class Scenes
         end.TotalScoreValCg = Panel("TotalScoreVal", end.PanelTimeLapsMode);
         end.TotalScoreTimeLapsModeTxt = end.TotalScoreValCg.gameObject.AddComponent<Text>();
         end.PanelButtonsCg = Panel("PanelButtons", end);
-        gm.DoubleScoreVideoBt = Btn("DoubleScoreVideoBt", end.PanelButtonsCg, gm.WatchRewardVideo).gameObject;
+        gm.DoubleScoreVideoBt = Btn("DoubleScoreVideoBt", end, gm.WatchRewardVideo).gameObject;
         end.RatePanelCg = Panel("RatePanel", end);
         end.RatePanelCg.gameObject.AddComponent<RateGame>().PanelRateCg = end.RatePanelCg;
     }

@@ -79,7 +79,7 @@ public class LevelSelectionTests : GameTest
         Assert.True(Globals.UnlockedMode[0]);
         CheckLockLevels track = On<CheckLockLevels>("Track_1");
         Assert.True(track.BtSelect.activeSelf);
-        Assert.False(track.LockCG.activeSelf || track.BtBuy.activeSelf || track.BtVideo.activeSelf);
+        Assert.False(track.LockCG.activeSelf || track.BtBuy.activeSelf || track.BtVideo.activeSelf || On<TrackId>("Track_1").LockPick.gameObject.activeSelf);
         Assert.True(On<checklockMode>("Mode_0").BtSelect.activeSelf);
 
         CheckLockLevels card = On<CheckLockLevels>("Track_2");

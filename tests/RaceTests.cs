@@ -55,6 +55,7 @@ public class RaceTests : GameTest
         Assert.Equal("90", Globals.PersonalBestScores[0]);
         Assert.True(Logged("score 90 submitted to circuit1"));
         Assert.Equal(1f, Find<EndGamePanelUI>().GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(1f, gm.DoubleScoreVideoBt.transform.parent.GetComponent<CanvasGroup>().alpha);
         Assert.Empty(Engine.Errors);
     }
 

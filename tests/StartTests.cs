@@ -35,5 +35,10 @@ public class StartTests : GameTest
         Assert.Equal(1, Globals.NbPlay);
         Assert.True(Logged("Game language Changed to : pn"));
         Assert.Equal("0.99 EUR", InappSingleton.Instance.BankProducts[0].price);
+
+        // The store stays unpaid to what the player types.
+        Play("call UM_InAppPurchaseManager.SucceedNextPurchaseForTest\ncall InappSingleton.RetriewReward moneypackd\ncall Bank_moneypacka/InapItem.TryToBuyThisItem");
+        Assert.Equal((4321, 2), (Globals.PlayerCash, Engine.Lines.FindAll(l => l.StartsWith("Refused: the store")).Count));
+        Assert.True(Logged("Product moneypacka purchase Failed"));
     }
 }
