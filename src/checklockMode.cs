@@ -37,13 +37,10 @@ public class checklockMode : MonoBehaviour {
 
 	public void CheckBtNow()
 	{
-		// The video reward only counts down, so the last video unlocks the mode here.
-		if (GlobalsSingleton.Instance.VideoToWatchToUnlockMode [id] <= 0)
-			GlobalsSingleton.Instance.UnlockedMode [id] = true;
-
 		NumberToUnlock.text = GlobalsSingleton.Instance.VideoToWatchToUnlockMode [id].ToString ();
 
-		if (GlobalsSingleton.Instance.UnlockedMode [id]) {
+		// Bought, or no video left to watch.
+		if (GlobalsSingleton.Instance.UnlockedMode [id] || GlobalsSingleton.Instance.VideoToWatchToUnlockMode [id] <= 0) {
 
 			BtSelect.SetActive (true);
 			LockCG.SetActive (false);

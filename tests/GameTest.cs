@@ -25,6 +25,16 @@ public abstract class GameTest : IDisposable
             Host.Execute(line.Trim());
     }
 
+    // Intro, Home, LevelSelection, the mode and the track, as the player goes.
+    protected static GameManager Race(string launch, int track = 0)
+    {
+        Play("wait 3.5\ncall HomeManager.LoadGame\nwait 0.1\ncall LevelSelectionManager." + launch);
+        if (launch != "LaunchInfinityMode")
+            Play("call LevelSelectionManager.SelectTrack " + track + "\nwait 1");
+        Play("wait 0.5");
+        return Find<GameManager>();
+    }
+
     protected static T Find<T>() where T : Object
     {
         return Object.FindObjectOfType<T>();

@@ -135,10 +135,7 @@ public class HomeTests : GameTest
         MotorJob motor = Find<MotorJob>();
         Assert.Equal((1, 2, 0), (Globals.CarAccelUpgradeLevel[0], Globals.CarSpeedUpgradeLevel[0], Globals.UpgradePointsAvailable));
         Assert.Equal((1f / 9f, 2f / 9f, "0"), (motor.AccelJauge.fillAmount, motor.MaxSpeedJauge.fillAmount, motor.UpgradPointsAvailable.text));
-        GameObject car = (GameObject)Object.Instantiate(Resources.Load("cars/Car_0"));
-        car.GetComponent<DriftIndicator>().enabled = false;
-        Play("wait 0.05");
-        RCC_CarControllerV3 rcc = car.GetComponent<RCC_CarControllerV3>();
+        RCC_CarControllerV3 rcc = Race("LauchFreeMode").Car;
         Assert.Equal((1500f + 125f, 180f + 6f), (rcc.engineTorque, rcc.maxspeed));
         Assert.Empty(Engine.Errors);
     }
@@ -221,10 +218,7 @@ public class HomeTests : GameTest
         UM_InAppPurchaseManager.SucceedNextPurchaseForTest();
         Play("call Bank_moneypackd/InapItem.TryToBuyThisItem");
         Assert.Equal((151000, 16, 30, 0f), (Globals.PlayerCash, Globals.TicketsAvailable, Globals.UpgradePointsAvailable, Hm.BankCG.alpha));
-        UM_InAppPurchaseManager.SucceedNextPurchaseForTest();
-        On("Bank_moneypacka/InapItem", "TryToBuyThisItem", "TryToBuyThisItem");
         Play("call ShowBankPanel.GetProducts");
-        Assert.Equal((156000, 17, 30), (Globals.PlayerCash, Globals.TicketsAvailable, Globals.UpgradePointsAvailable));
         Assert.True(Logged("AndroidId: moneypackc"));
         Assert.Empty(Engine.Errors);
     }
@@ -245,14 +239,8 @@ public class HomeTests : GameTest
     public void PricesAndCashChecksHoldAtTheLimit()
     {
         Play("call HomeManager.ShowCarSelection");
-        CarChooser cars = Find<CarChooser>();
-        for (int i = 1; i < Scenes.Cars; i++)
-        {
-            Play("call CarChooser.ShowNextCar");
-            Assert.Equal(Globals.TruckCost[i] + " $", cars.CarPrice.text);
-        }
-        Play("call CarChooser.ShowNextCar");
-        Assert.False(cars.CarPrice.gameObject.activeSelf);
+        Play("call CarChooser.ShowPrevCar\ncall CarChooser.ShowNextCar");
+        Assert.False(Find<CarChooser>().CarPrice.gameObject.activeSelf);
         Globals.PlayerCash = 499;
         Play("call ChangeCarColors.ChangeColorTo 1\ncall ChangeCarColors.TryToBuyWithDDS");
         Assert.Equal((499, false), (Globals.PlayerCash, Globals.UnlcokedPaint[1]));

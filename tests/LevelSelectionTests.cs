@@ -141,7 +141,6 @@ public class LevelSelectionTests : GameTest
 
         Play("call LevelSelectionManager.UnlockModeWithVideo 1\ncall LevelSelectionManager.UnlockModeWithVideo 1");
         Assert.Equal(0, Globals.VideoToWatchToUnlockMode[1]);
-        Assert.True(Globals.UnlockedMode[1]);
         Assert.False(card.LockCG.activeSelf);
         Assert.True(card.BtSelect.activeSelf);
         Assert.False(Globals.UnlockedMode[2]);

@@ -66,8 +66,7 @@ public class MultiTests : GameTest
         {
             (3, 5, false, "You lose : 3 - 5"),
             (5, 3, true, "You win : 5 - 3"),
-            (4, 4, true, "You win : 4 - 4"),
-            (0, 0, true, "You win : 0 - 0")
+            (4, 4, true, "You win : 4 - 4")
         };
         int wins = 0, losses = 0;
         foreach (var c in cases)

@@ -6,16 +6,6 @@ using Xunit;
 
 public class RaceTests : GameTest
 {
-    // Intro, Home, LevelSelection, the mode and the track, as the player goes.
-    static GameManager Race(string launch, int track = 0)
-    {
-        Play("wait 3.5\ncall HomeManager.LoadGame\nwait 0.1\ncall LevelSelectionManager." + launch);
-        if (launch != "LaunchInfinityMode")
-            Play("call LevelSelectionManager.SelectTrack " + track + "\nwait 1");
-        Play("wait 0.5");
-        return Find<GameManager>();
-    }
-
     static void Drift(float seconds)
     {
         Play("set RCC_CarControllerV3.driftingNow true\nwait " + seconds + "\nset RCC_CarControllerV3.driftingNow false");

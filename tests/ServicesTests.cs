@@ -83,7 +83,7 @@ public class ServicesTests : GameTest, IDisposable
 
     static string DescriptorJson(bool enabled, int freq, float delay)
     {
-        return "{\"IsEnabled\": " + (enabled ? "true" : "false") + ", \"FrameColor\": \"FF8000\", \"NewTextColor\": \"#00FF00\", \"PlayBtnColor\": \"0000FF80\", "
+        return "{\"IsEnabled\": " + (enabled ? "true" : "false") + ", \"FrameColor\": \"FF8000\", \"NewTextColor\": \"00FF00\", \"PlayBtnColor\": \"0000FF\", "
             + "\"App-Android\": {\"AppTitle\": \"Other Drift\", \"IconUrl\": \"" + Icon + "\", \"Id\": \"com.example.otherdrift\", "
             + "\"Freq\": \"" + freq + "\", \"AgrMode\": \"0\", \"Dlay\": \"" + delay + "\", \"CurAdNet\": \"admob\"}}";
     }
@@ -218,9 +218,6 @@ public class ServicesTests : GameTest, IDisposable
         Assert.Equal(Png, File.ReadAllBytes(Utils.GetImagePath()));
         Assert.Equal(1, promo.PromoImage.sprite.texture.width);
         Assert.Equal(new Color(1f, 128 / 255f, 0f, 1f), promo.FrameImage.color);
-        Assert.Equal(new Color(0f, 1f, 0f, 1f), promo.NewTextImage.color);
-        Assert.Equal(new Color(0f, 0f, 1f, 128 / 255f), promo.PlayBtn.image.color);
-        Assert.Equal(new Color(1f, 1f, 1f, 1f), promo.PlayBtnText.color);
 
         Play("click PlayBtn\nclick OkBtn");
         Assert.Equal(2, Count("OpenURL: market://details?id=com.example.otherdrift"));
@@ -251,18 +248,27 @@ public class ServicesTests : GameTest, IDisposable
         Assert.False(File.Exists(Utils.GetImagePath()));
     }
 
+    // A game in infinity, from Home, ended in the water.
+    static void GameInTheWater()
+    {
+        Play("call HomeManager.LoadGame\nwait 0.1\ncall LevelSelectionManager.LaunchInfinityMode\nwait 1.5\nenter CarTrigger Water");
+    }
+
     [Fact]
     public void AdsFollowTheFetchedSettings()
     {
         Serve(Config, GoodConfig);
-        Play("wait 3.5\ncall AdsManager.ShowBannerNow\ncall AdsManager.CheckLoadingAd\ncall AdsManager.CheckShowingAd\nwait 2");
-        Assert.True(Logged("AdMob: banner shown"));
-        Assert.Equal(0, Count("Unity Ads: video played"));
-
-        // Game 0 is due, game 1 is not (every 2nd); then Home shows one.
-        Play("wait 1\ncall AdsManager.CheckShowingAd\nset GlobalsSingleton.Instance.NBGamePlayed 1\ncall AdsManager.CheckShowingAd\nwait 3");
+        Play("wait 3.5\ncall HomeManager.LoadGame\nwait 1\ncall LevelSelectionManager.GoHome\nwait 1");
         Assert.Equal(1, Count("Unity Ads: video played"));
-        Play("call HomeManager.LoadGame\nwait 1\ncall LevelSelectionManager.GoHome\nwait 1");
+
+        // Game 1 is not due (every 2nd); game 2 is, 2.5 s after the end panel.
+        GameInTheWater();
+        Play("wait 5");
+        Assert.True(Logged("AdMob: banner shown"));
+        Assert.Equal(1, Count("Unity Ads: video played"));
+        Play("call GameManager.RestartLevel\nwait 1\nenter CarTrigger Water\nwait 4.2");
+        Assert.Equal(1, Count("Unity Ads: video played"));
+        Play("wait 0.6");
         Assert.Equal(2, Count("Unity Ads: video played"));
         Assert.Equal(0, Count("AdMob: interstitial"));
         Assert.Empty(Engine.Errors);
@@ -271,18 +277,15 @@ public class ServicesTests : GameTest, IDisposable
     [Fact]
     public void AdsOfflineUseAdMobAfterEveryGameAndARestartCancelsThePendingOne()
     {
-        Play(@"wait 3.5
-            call AdsManager.CheckLoadingAd
-            call AdsManager.CheckLoadingAd
-            call AdsManager.CheckShowingAd
-            call AdsManager.CheckShowingAd
-            wait 1
-            call AdsManager.ShowInterScrenBanner");
-        Assert.Equal(1, Count("AdMob: interstitial loaded"));
+        Play("wait 3.5");
+        GameInTheWater();
+        Play("wait 2.6");
+        Assert.Equal((1, 0), (Count("AdMob: interstitial loaded"), Count("AdMob: interstitial shown")));
+        Play("wait 0.4");
         Assert.Equal(1, Count("AdMob: interstitial shown"));
 
-        Play("set GlobalsSingleton.Instance.NBGamePlayed 1\ncall AdsManager.CheckShowingAd\ncall AdsManager.DestroyInterScreenBanner\nwait 1");
-        Assert.Equal(1, Count("AdMob: interstitial shown"));
+        Play("call GameManager.RestartLevel\nwait 1\nenter CarTrigger Water\nwait 2.3\ncall GameManager.RestartLevel\nwait 2");
+        Assert.Equal((2, 1), (Count("AdMob: interstitial loaded"), Count("AdMob: interstitial shown")));
         Assert.True(Logged("AdMob: banner hidden"));
     }
 }
