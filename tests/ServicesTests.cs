@@ -248,12 +248,6 @@ public class ServicesTests : GameTest, IDisposable
         Assert.False(File.Exists(Utils.GetImagePath()));
     }
 
-    // A game in infinity, from Home, ended in the water.
-    static void GameInTheWater()
-    {
-        Play("call HomeManager.LoadGame\nwait 0.1\ncall LevelSelectionManager.LaunchInfinityMode\nwait 1.5\nenter CarTrigger Water");
-    }
-
     [Fact]
     public void AdsFollowTheFetchedSettings()
     {
@@ -262,8 +256,8 @@ public class ServicesTests : GameTest, IDisposable
         Assert.Equal(1, Count("Unity Ads: video played"));
 
         // Game 1 is not due (every 2nd); game 2 is, 2.5 s after the end panel.
-        GameInTheWater();
-        Play("wait 5");
+        Race("LaunchInfinityMode");
+        Play("enter CarTrigger Water\nwait 5");
         Assert.True(Logged("AdMob: banner shown"));
         Assert.Equal(1, Count("Unity Ads: video played"));
         Play("call GameManager.RestartLevel\nwait 1\nenter CarTrigger Water\nwait 4.2");
@@ -277,9 +271,8 @@ public class ServicesTests : GameTest, IDisposable
     [Fact]
     public void AdsOfflineUseAdMobAfterEveryGameAndARestartCancelsThePendingOne()
     {
-        Play("wait 3.5");
-        GameInTheWater();
-        Play("wait 2.6");
+        Race("LaunchInfinityMode");
+        Play("enter CarTrigger Water\nwait 2.6");
         Assert.Equal((1, 0), (Count("AdMob: interstitial loaded"), Count("AdMob: interstitial shown")));
         Play("wait 0.4");
         Assert.Equal(1, Count("AdMob: interstitial shown"));
