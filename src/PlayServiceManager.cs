@@ -28,6 +28,7 @@ public class PlayServiceManager : MonoBehaviour
     }
 
 	bool wantsToSeeLeaderboardsWhileDisconnected = false;
+    int pendingTopScores = 0;
     string leaderBoardId= "LeaderBoardSample_1";
     string leaderBoardId2 = "LeaderBoardSample_2";
     List<string> leaderboardLevelIds = new List<string> { "circuit1", "circuit2", "circuit3", "circuit4", "circuit5", "circuit6", "circuit7", "circuit8", "circuit9" };
@@ -120,9 +121,10 @@ public class PlayServiceManager : MonoBehaviour
 
     void LoadTopScore(int levelId)
     {
-        // There is one subscription per pending request. OnTopLoaded removes one on every result,
-        // success or failure.
-        UM_GameServiceManager.ActionScoresListLoaded += OnTopLoaded;
+        // One subscription serves every pending request. OnTopLoaded counts each result, success
+        // or failure, and the last one removes it.
+        if (pendingTopScores++ == 0)
+            UM_GameServiceManager.ActionScoresListLoaded += OnTopLoaded;
         // Requests the top 10 all-time public scores.
         UM_GameServiceManager.Instance.LoadTopScores(leaderboardLevelTimeIds[levelId], 10, UM_TimeSpan.ALL_TIME, UM_CollectionType.PUBLIC);
     }
@@ -131,7 +133,8 @@ public class PlayServiceManager : MonoBehaviour
     void OnTopLoaded(UM_LeaderboardResult res)
     {
 
-        UM_GameServiceManager.ActionScoresListLoaded -= OnTopLoaded;
+        if (--pendingTopScores == 0)
+            UM_GameServiceManager.ActionScoresListLoaded -= OnTopLoaded;
 
         if (res.IsSucceeded)
         {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Collections;
+using System.Globalization;
 
 public class ServerManager : MonoBehaviour 
 {
@@ -166,7 +167,7 @@ public class ServerManager : MonoBehaviour
 		// never leaves a half-applied config.
 		if (arr != null && arr.Length > 7
 		    && System.Uri.TryCreate(arr[1], System.UriKind.Absolute, out promoUri)
-		    && float.TryParse(arr[5], out delay)
+		    && float.TryParse(arr[5], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out delay)
 		    && int.TryParse(arr[6], out frequence)) {
 		    hasNetwork = true;
 

@@ -397,7 +397,8 @@ public class UM_GameServiceManager
         Engine.Log("Game services: score " + score + " submitted to " + leaderboardId);
     }
 
-    // Answers synchronously through ActionScoresListLoaded.
+    // Answers through ActionScoresListLoaded on the next frame, as the service answers later; not
+    // after the engine was reset.
     public void LoadTopScores(string leaderboardId, int maxResults, UM_TimeSpan span, UM_CollectionType collection)
     {
         UM_LeaderboardResult result = new UM_LeaderboardResult();
@@ -411,7 +412,14 @@ public class UM_GameServiceManager
             result.Leaderboard = new UM_Leaderboard { Id = leaderboardId };
             result.Leaderboard.Scores = Best(leaderboardId, maxResults).Select(s => new UM_Score { LongScore = s }).ToList();
         }
-        ActionScoresListLoaded?.Invoke(result);
+        Action<float> answer = null;
+        answer = dt =>
+        {
+            Engine.Ticked -= answer;
+            if (Instance == this)
+                ActionScoresListLoaded?.Invoke(result);
+        };
+        Engine.Ticked += answer;
     }
 
     public void ShowLeaderBoardsUI()

@@ -3,6 +3,7 @@
 // (404 for the rest), as a promo server would.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -26,6 +27,7 @@ public class ServicesTests : GameTest, IDisposable
     const string GoodConfig = "ok###market://details?id=com.example.promogame###promo-server.example/adz/promo.png###unity###0###2.5###2###1";
     static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
     static readonly Dictionary<string, byte[]> Replies = new Dictionary<string, byte[]>();
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     // .NET reads the proxy once, at the first request of the process: set it before any test runs.
 #pragma warning disable CA2255
@@ -67,6 +69,7 @@ public class ServicesTests : GameTest, IDisposable
         lock (Replies)
             Replies.Clear();
         CrossPromoController.AdShown = false;
+        CultureInfo.CurrentCulture = culture;
         Dispose();
     }
 
@@ -107,6 +110,7 @@ public class ServicesTests : GameTest, IDisposable
             call PlayServiceManager.SubmitLevelTime 8 90
             call PlayServiceManager.SubmitLevelScore 2 5000
             call PlayServiceManager.LoadAllTopScores
+            wait 0.1
             call PlayServiceManager.ShowLeaderboards");
 
         Assert.Equal("LocalPlayer", Globals.nickName);
@@ -125,13 +129,15 @@ public class ServicesTests : GameTest, IDisposable
         Play(@"wait 3.5
             call PlayServiceManager.SubmitLevelTime 0 60
             call PlayServiceManager.LoadAllTopScores
+            wait 0.1
             set UM_GameServiceManager.Instance.ConnectionSate DISCONNECTED
-            call PlayServiceManager.LoadAllTopScores");
+            call PlayServiceManager.LoadAllTopScores
+            wait 0.1");
         Assert.Equal(Scenes.Circuits, Count("Load top score fail: 1 / player not connected"));
         Assert.Equal(Scenes.Circuits, Globals.BestLapTimes.Count);
         Assert.All(Globals.BestLapTimes, Assert.Empty);
 
-        Play("call PlayServiceManager.ShowLeaderboards");
+        Play("call PlayServiceManager.ShowLeaderboards\nwait 0.1");
         Assert.Equal(new[] { 60f }, Globals.BestLapTimes[0]);
         Assert.True(Logged("Leaderboard circuitTime1: 60000"));
     }
@@ -141,6 +147,8 @@ public class ServicesTests : GameTest, IDisposable
     {
         Serve(Config, GoodConfig);
         Serve(Picture, Png);
+        // A device whose decimal separator is a comma reads the dotted delay all the same.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Play("wait 3.5");
 
         ServerManager server = ServerManager.Instance;
@@ -239,10 +247,11 @@ public class ServicesTests : GameTest, IDisposable
         Assert.False(Find<CrossPromoController>().PromoWindow.activeSelf);
 
         // Disabled: frequency and delay still go to ServerManager, once a session.
-        Serve(Descriptor, DescriptorJson(false, 5, 3f));
+        Serve(Descriptor, DescriptorJson(false, 5, 3.5f));
         Serve(Icon, Png);
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Play("call LevelSelectionManager.GoHome\nwait 1");
-        Assert.Equal((5, 3f), (ServerManager.Frequence, ServerManager.Delayvar));
+        Assert.Equal((5, 3.5f), (ServerManager.Frequence, ServerManager.Delayvar));
         Assert.True(CrossPromoController.AdShown);
         Assert.False(Find<CrossPromoController>().PromoWindow.activeSelf);
         Assert.False(File.Exists(Utils.GetImagePath()));

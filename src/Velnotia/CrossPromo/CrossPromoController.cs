@@ -5,6 +5,7 @@ using DG.Tweening;
 using UnityEngine.UI;
 using SimpleJSON;
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace Velnotia.CrossPromo
@@ -194,7 +195,7 @@ namespace Velnotia.CrossPromo
 				Id = (string)node[KEY_ID],
 				Freq = int.Parse((string)node[KEY_FREQ]),
 				AgrMode = (string)node[KEY_AGRMODE],
-				Dlay = float.Parse((string)node[KEY_DLAY]),
+				Dlay = float.Parse((string)node[KEY_DLAY], CultureInfo.InvariantCulture),
 				CurAdNet = (string)node[KEY_CURADNET]
 			};
 
