@@ -111,7 +111,7 @@ public class ChangeCarColors : MonoBehaviour {
             GlobalsSingleton.Instance.SaveProgress();
             ChangeColorTo(CurrentlyShowedPaint);
 			FindObjectOfType<HomeManager> ().DisplayPlayerCash (1.5f);
-			AllPaintsBT[CurrentlyShowedPaint].gameObject.GetComponent<Button>().Select();
+			System.Array.Find (AllPaintsBT, bt => bt.PaintID == CurrentlyShowedPaint).gameObject.GetComponent<Button>().Select();
 		}
 	}
 

@@ -42,7 +42,7 @@ public class JanteSwitcher : MonoBehaviour
 		SetJanteBt();
 		PreviewJante(SelectedJante);
 		FindObjectOfType<HomeManager>().DisplayPlayerCash();
-		AllJanteButtons[SelectedJante].gameObject.GetComponent<Button>().Select();
+		System.Array.Find(AllJanteButtons, bt => bt.JanteNum == SelectedJante).gameObject.GetComponent<Button>().Select();
 		Manager.Client.SendEventHit("Video" , "unlock jante with video" , string.Empty );
 		AdsManager.Instance.TryingToWatchVideo = false ;
 		
@@ -97,7 +97,7 @@ public class JanteSwitcher : MonoBehaviour
 			SetJanteBt();
 			PreviewJante(SelectedJante);
 			FindObjectOfType<HomeManager>().DisplayPlayerCash();
-			AllJanteButtons[SelectedJante].gameObject.GetComponent<Button>().Select();
+			System.Array.Find(AllJanteButtons, bt => bt.JanteNum == SelectedJante).gameObject.GetComponent<Button>().Select();
 		}
 	}
 	void SetJanteBt()

@@ -103,8 +103,9 @@ public class LootManager : MonoBehaviour {
         if(!isStarted) {
             return;
         }
-        // Blocks another pick until HideDeltaCoins runs two seconds later.
-        if (discoveringItem) {
+        // Blocks another pick until HideDeltaCoins runs two seconds later, and a gift already
+        // opened, whose image is hidden until the board resets.
+        if (discoveringItem || !GiftImages[id].enabled) {
             return;
         }
         discoveringItem = true;
@@ -117,8 +118,6 @@ public class LootManager : MonoBehaviour {
         GlobalsSingleton.Instance.PlayerCash += Rewards[id];
         GiftImages[id].enabled = false;
         AudioSource.PlayClipAtPoint(LootSound, cam.position);
-        // The same gift can be chosen again, because only its image is hidden and the pick is not
-        // blocked.
         if (Rewards[id] != 0) {
             Invoke("UpdateMoney", 1f);
         }

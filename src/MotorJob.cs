@@ -30,9 +30,8 @@ public class MotorJob : MonoBehaviour {
     }
 
     public void TryToAddAccel() {
-        // The check is <= 9, so a level of 9 still passes and can reach 10, which overfills the
-        // gauge.
-        if(GlobalsSingleton.Instance.UpgradePointsAvailable > 0 && GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] <= 9) {
+        // Level 9 fills the gauge and is the last one.
+        if(GlobalsSingleton.Instance.UpgradePointsAvailable > 0 && GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] < 9) {
             GlobalsSingleton.Instance.UpgradePointsAvailable--;
             GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck]++;
             GlobalsSingleton.Instance.SaveProgress();
@@ -42,7 +41,7 @@ public class MotorJob : MonoBehaviour {
     }
 
     public void TryToAddSpeed() {
-        if (GlobalsSingleton.Instance.UpgradePointsAvailable > 0 && GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] <= 9) {
+        if (GlobalsSingleton.Instance.UpgradePointsAvailable > 0 && GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] < 9) {
             GlobalsSingleton.Instance.UpgradePointsAvailable--;
             GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck]++;
             GlobalsSingleton.Instance.SaveProgress();

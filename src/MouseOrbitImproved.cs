@@ -53,13 +53,14 @@ public class MouseOrbitImproved : MonoBehaviour
 			distance = Mathf.Clamp (distance - Input.GetAxis ("Mouse ScrollWheel") * 5, distanceMin, distanceMax);
 			
 			RaycastHit hit;
+			float camDistance = distance;
 
-			// Pulls the camera in by the distance to whatever lies between target and camera, and
-			// this reduction is kept for later frames.
-			if (Physics.Linecast (target.position, transform.position, out hit))
-				distance -= hit.distance;
+			// Pulls the camera in, for this frame only, to whatever lies between the target and
+			// where the camera would stand.
+			if (Physics.Linecast (target.position, rotation * new Vector3 (0.0f, 0.0f, -distance) + target.position, out hit))
+				camDistance = hit.distance;
 			
-			Vector3 negDistance = new Vector3 (0.0f, 0.0f, -distance);
+			Vector3 negDistance = new Vector3 (0.0f, 0.0f, -camDistance);
 			
 			Vector3 position = rotation * negDistance + target.position;
 			

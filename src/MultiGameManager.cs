@@ -116,6 +116,7 @@ public class MultiGameManager : IGameManager
 
             if (connectionTime > timeoutLimit)
             {
+                isConnecting = false;
                 PhotonNetwork.Disconnect();
                 Invoke("ReloadLevel", 1f);
             }
@@ -177,7 +178,7 @@ public class MultiGameManager : IGameManager
             IsGameOver = true;
             CarCam.ForceWheelCamera();
             CancelInvoke("TimerDecreaser");
-            Invoke("GameFinished", 3);
+            DOTween.Sequence().InsertCallback(3, () => GameFinished());
             Car.canControl = false;
         }
 

@@ -355,6 +355,7 @@ public class PlayersManager : Photon.MonoBehaviour {
 
     public void DeclineRevenge()
     {
+        isAskedForInvite = false;
         RematchAnswer.SetActive(false);
         photonView.RPC("OpponentHasDeclinedRevenge", PhotonTargets.Others);
     }

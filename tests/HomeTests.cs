@@ -148,7 +148,10 @@ public class HomeTests : GameTest
         int[] rewards = loot.Rewards.ToArray();
         Assert.Equal(loot.PossibleRewards.OrderBy(r => r), rewards.OrderBy(r => r));
         Assert.Equal((0, 1000, "LootCG"), (Globals.TicketsAvailable, Globals.PlayerCash, Shown()));
-        Play("call LootManager.ChooseLootCase 4\ncall LootManager.ChooseLootCase 5\nwait 2.1\ncall LootManager.ChooseLootCase 5\nwait 2.1\ncall LootManager.ChooseLootCase 8");
+        // A second pick of an opened gift pays nothing and is no pick.
+        Play("call LootManager.ChooseLootCase 4\ncall LootManager.ChooseLootCase 5\nwait 2.1\ncall LootManager.ChooseLootCase 5\nwait 2.1\ncall LootManager.ChooseLootCase 4");
+        Assert.Equal((1000 + rewards[4] + rewards[5], 2), (Globals.PlayerCash, loot.nbChoices));
+        Play("call LootManager.ChooseLootCase 8");
         Assert.Equal(1000 + rewards[4] + rewards[5] + rewards[8], Globals.PlayerCash);
         Assert.Equal(rewards[8].ToString(), loot.GiftTexts[8].text);
         Play("wait 2.1\ncall LootManager.ChooseLootCase 0");
