@@ -39,7 +39,7 @@ public class InfiniteTrackGeneratorCustom : MonoBehaviour
 	{
 		GenerateRaceTrack();
 		gm = FindObjectOfType<GameManager>();
-		if ((bool)gm) {
+		if (gm) {
 			gm.PrepareCar();
 		}
 

@@ -89,9 +89,8 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
         Debug.Log("Sender = " + sender + " for " + this.name + " now known as " + sender);
         this.name = sender;
 
-        GameObject gSender = this.gameObject;
-        BodyPainter bSender = gSender.GetComponentInChildren<BodyPainter>();
-        RCC_CarControllerV3 carController = gSender.GetComponent<RCC_CarControllerV3>();
+        BodyPainter bSender = this.GetComponentInChildren<BodyPainter>();
+        RCC_CarControllerV3 carController = this.GetComponent<RCC_CarControllerV3>();
         if (carController)
         {
 
@@ -124,7 +123,6 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
     public void SetGameObjectName(string playerName, string networkName)
     {
         this.name = playerName;
-        GameObject player = GameObject.Find(playerName);
     }
 
 

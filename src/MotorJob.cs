@@ -25,8 +25,8 @@ public class MotorJob : MonoBehaviour {
     public void SetJauges() {
         // Levels are shown on a scale of 9, so level 9 fills the gauge; the saved value is not
         // clamped.
-        AccelJauge.fillAmount = ((float)GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck])/9f;
-        MaxSpeedJauge.fillAmount = ((float)GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck])/9f;
+        AccelJauge.fillAmount = GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck]/9f;
+        MaxSpeedJauge.fillAmount = GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck]/9f;
     }
 
     public void TryToAddAccel() {

@@ -93,8 +93,7 @@ public static class Tools3WG {
 	{
 		// Equivalent to CurrentValue / MaxValue, e.g. 30 of 120 gives 0.25. MaxValue 0 yields
 		// infinity or NaN.
-		float realvalue = (CurrentValue * 100) / MaxValue / 100;
-		return realvalue;
+		return (CurrentValue * 100) / MaxValue / 100;
 	}
 
 	public static void ShowMeThatFuckingCanvas(CanvasGroup Cg, bool ShouldFade)
@@ -192,7 +191,7 @@ public static class Tools3WG {
         {
             return "00:00:000";
         }
-        var span = System.TimeSpan.FromSeconds((double)elapsed);
+        var span = System.TimeSpan.FromSeconds(elapsed);
         // Only the minutes field is shown, so hours are dropped: 3725s shows as "02:05:000".
         return string.Format("{0:D2}:{1:D2}:{2:D3}",  span.Minutes,  span.Seconds, span.Milliseconds);
 
