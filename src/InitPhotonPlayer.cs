@@ -24,15 +24,15 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
 
             int colorIndex = GlobalsSingleton.Instance.SelectedColor;
 
-            float upgradeDamage = GlobalsSingleton.Instance.CarsTorque[GlobalsSingleton.Instance.SelectedTruck];
+            float engineTorque = GlobalsSingleton.Instance.CarsTorque[GlobalsSingleton.Instance.SelectedTruck];
 
-            float recupTorque = GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 5;
+            float accelUpgrade = GlobalsSingleton.Instance.CarAccelUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 5;
 
-            float upgradeRpm = GlobalsSingleton.Instance.CarsMaxSpeed[GlobalsSingleton.Instance.SelectedTruck];
+            float maxSpeed = GlobalsSingleton.Instance.CarsMaxSpeed[GlobalsSingleton.Instance.SelectedTruck];
 
-            float recupMax = GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 5;
+            float maxSpeedUpgrade = GlobalsSingleton.Instance.CarSpeedUpgradeLevel[GlobalsSingleton.Instance.SelectedTruck] * 5;
 
-            SendCarPaint(colorIndex, this.name, upgradeDamage, recupTorque, upgradeRpm, recupMax);
+            SendCarPaint(colorIndex, this.name, engineTorque, accelUpgrade, maxSpeed, maxSpeedUpgrade);
 
             Debug.Log("pv is mine");
         } else
@@ -73,9 +73,9 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
         rig.isKinematic = false;
     }
 
-    public void SendCarPaint(int carColor, string sender, float engineTorque, float accelUpgrade, float maxSpeed, float maxSpeedUpdate)
+    public void SendCarPaint(int carColor, string sender, float engineTorque, float accelUpgrade, float maxSpeed, float maxSpeedUpgrade)
     {
-        pv.RPC("SetCarPaint", PhotonTargets.OthersBuffered , carColor, sender, engineTorque, accelUpgrade, maxSpeed, maxSpeedUpdate);
+        pv.RPC("SetCarPaint", PhotonTargets.OthersBuffered , carColor, sender, engineTorque, accelUpgrade, maxSpeed, maxSpeedUpgrade);
     }
 
     public void SendGameObjectName(string pName, string networkName)
@@ -84,7 +84,7 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
     }
 
     [PunRPC]
-    public void SetCarPaint(int colorIndex, string sender, float engineTorque, float accelUpgrade, float maxSpeed, float maxSpeedUpdate)
+    public void SetCarPaint(int colorIndex, string sender, float engineTorque, float accelUpgrade, float maxSpeed, float maxSpeedUpgrade)
     {
         Debug.Log("Sender = " + sender + " for " + this.name + " now known as " + sender);
         this.name = sender;
@@ -99,7 +99,7 @@ public class InitPhotonPlayer : Photon.MonoBehaviour
 
 
             carController.maxspeed = maxSpeed;
-            carController.maxspeed += maxSpeedUpdate;
+            carController.maxspeed += maxSpeedUpgrade;
 
 
         }

@@ -275,13 +275,13 @@ public class LevelSelectionManager : MonoBehaviour {
     }
 
     public void ShowNoEnoughMoney() {
-        string hello = SA.GoogleDoc.Localization.GetLocalizedString("nocashshort");
-        string hi = SA.GoogleDoc.Localization.GetLocalizedString("gomoneyshop");
-        Sprite icn = null;
+        string title = SA.GoogleDoc.Localization.GetLocalizedString("nocashshort");
+        string message = SA.GoogleDoc.Localization.GetLocalizedString("gomoneyshop");
+        Sprite icon = null;
         messageBox = UIUtility.Find<Unitycoding.UIWidgets.MessageBox>("MessageBox");
         // The button labels double as results; OnMessageBoxResult compares against "OK".
-        string[] toto = new string[2] { "NO", "OK"};
-        messageBox.Show(hello, hi, icn, OnMessageBoxResult, toto);
+        string[] buttons = new string[2] { "NO", "OK"};
+        messageBox.Show(title, message, icon, OnMessageBoxResult, buttons);
     }
     
     void OnMessageBoxResult(string result) {

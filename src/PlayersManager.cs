@@ -182,11 +182,11 @@ public class PlayersManager : Photon.MonoBehaviour {
             {
                 // Example: 75.4 seconds left gives 1 minute and 15 seconds, shown as "1:15".
                 // Negative values keep the last shown text.
-                float num = endMatchTime - (float)PhotonNetwork.time;
+                float timeLeft = endMatchTime - (float)PhotonNetwork.time;
 
-                int numMinutes = Mathf.FloorToInt(num / 60);
-                int numSec = Mathf.FloorToInt(num - numMinutes * 60);
-                if(num >= 0)
+                int numMinutes = Mathf.FloorToInt(timeLeft / 60);
+                int numSec = Mathf.FloorToInt(timeLeft - numMinutes * 60);
+                if(timeLeft >= 0)
                     TimeLeftTxt.text = string.Format("{0:0}:{1:00}", numMinutes, numSec);
 
                 if (PhotonNetwork.time >= endMatchTime)
