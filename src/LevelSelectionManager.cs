@@ -144,13 +144,13 @@ public class LevelSelectionManager : MonoBehaviour {
 
     public void TryToBuyMode(int id) {
         // Modes have a fixed price of 8000 cash, unlike tracks, which use TrackCost.
-        if(GlobalsSingleton.Instance.PlayerCash >= 8000) {
+        if(GlobalsSingleton.Instance.PlayerCash >= checklockMode.ModePrice) {
             DoWhiteFlash();
             // Zeroing the video counter keeps the video path from counting down an already bought
             // mode.
             GlobalsSingleton.Instance.VideoToWatchToUnlockMode[id] = 0;
             GlobalsSingleton.Instance.UnlockedMode[id] = true;
-            GlobalsSingleton.Instance.PlayerCash -= 8000;
+            GlobalsSingleton.Instance.PlayerCash -= checklockMode.ModePrice;
             GlobalsSingleton.Instance.SaveProgress();
             DisplayPlayerCash();
             ModeLokcs[id].CheckBtNow();

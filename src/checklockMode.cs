@@ -19,8 +19,8 @@ public class checklockMode : MonoBehaviour {
 
 	public LevelSelectionManager lvlselection;
 
-	// Same fixed price as LevelSelectionManager.TryToBuyMode.
-	const int ModePrice = 8000;
+	// The fixed price of every mode, which LevelSelectionManager.TryToBuyMode charges.
+	public const int ModePrice = 8000;
 
 	void Start () {
 
