@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Home's jobs, run from Intro into Home.
+// The home menu, garage, bank, loot, gifts, photo and settings, run from Intro into Home.
 public class HomeTests : GameTest
 {
     public HomeTests()

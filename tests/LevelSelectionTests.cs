@@ -46,7 +46,7 @@ public class LevelSelectionTests : GameTest
         Assert.Equal("01:02:500", Text("BestScore_2"));
         Assert.Equal("-", Text("BestScore_0"));
 
-        // Classic must be the mode GameManager times and ends (slip 1).
+        // Classic must be the mode GameManager times and ends.
         Play("call LevelSelectionManager.LaunchClassicMode");
         Assert.Equal(GlobalsSingleton.GameMode.classic, Globals.mygamemode);
         Assert.Equal(1f, lsm.TrackPanel.alpha);

@@ -1,4 +1,4 @@
-// Jobs 22-25: leaderboards, promo config, cross promotion, ads. The process's HTTP proxy is a
+// Leaderboards, promo config, cross promotion, ads. The process's HTTP proxy is a
 // small server on 127.0.0.1 that answers the promo hosts' URLs with the replies a test serves
 // (404 for the rest), as a promo server would.
 using System;
