@@ -1,26 +1,12 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using SA.GoogleDoc;
+using SA.Common.Pattern;
 
 // Banners, interstitials and the rewarded-video guard, run as ServerManager's fetched settings
 // say: the network (CurrentAdNetwork), how often (ModeAgressif, Frequence), after what delay
 // (Delayvar) and whether Home shows one (HomeAd).
-public class AdsManager : MonoBehaviour {
-
-	private static AdsManager m_Instance;
-	public static AdsManager Instance {
-		get {
-			if (m_Instance == null) {
-				m_Instance = FindObjectOfType<AdsManager> ();
-				if (m_Instance == null) {
-					GameObject go = new GameObject ("AdsManager");
-					m_Instance = go.AddComponent<AdsManager> ();
-					DontDestroyOnLoad (go);
-				}
-			}
-			return m_Instance;
-		}
-	}
+public class AdsManager : Singleton<AdsManager> {
 
 	// Set while a rewarded video is loading or playing, so a second request is ignored.
 	public bool TryingToWatchVideo;

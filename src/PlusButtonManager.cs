@@ -1,23 +1,9 @@
 using UnityEngine;
+using SA.Common.Pattern;
 
 // The Google +1 button for the game's store page, at one of three places; showing it at one
 // place hides it at the others.
-public class PlusButtonManager : MonoBehaviour {
-
-	private static PlusButtonManager m_Instance;
-	public static PlusButtonManager Instance {
-		get {
-			if (m_Instance == null) {
-				m_Instance = FindObjectOfType<PlusButtonManager> ();
-				if (m_Instance == null) {
-					GameObject go = new GameObject ("PlusButtonManager");
-					m_Instance = go.AddComponent<PlusButtonManager> ();
-					DontDestroyOnLoad (go);
-				}
-			}
-			return m_Instance;
-		}
-	}
+public class PlusButtonManager : Singleton<PlusButtonManager> {
 
 	AN_PlusButton topRight;
 	AN_PlusButton downRight;
